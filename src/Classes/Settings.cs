@@ -331,6 +331,40 @@ namespace AMDER.Classes
     }
 
     /// <summary>
+    /// Persistent object holding position, size and column widths of a named form
+    /// </summary>
+    [Serializable()]
+    public class AmderWindow
+    {
+        [XmlAttribute()]
+        public string Name { get; set; }
+        public int Left { get; set; }
+        public int Top { get; set; }
+        public int Width { get; set; }
+        public int Height { get; set; }
+        public bool Maximized { get; set; }
+        public List<AmderColumns> Columns { get; set; }
+
+        /// <summary>
+        /// Default Constructor
+        /// </summary>
+        public AmderWindow()
+        {
+            this.Columns = new List<AmderColumns>();
+        }
+
+        /// <summary>
+        /// .. with name
+        /// </summary>
+        /// <param name="name"></param>
+        public AmderWindow(string name)
+        {
+            this.Name = name;
+            this.Columns = new List<AmderColumns>();
+        }
+    }
+
+    /// <summary>
     /// Various support functions for persistent AMDER settings.
     /// </summary>
     public class Support

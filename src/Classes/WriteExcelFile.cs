@@ -483,31 +483,31 @@ namespace AMDER.Classes
             IFont font_standard = workbook.CreateFont();
 
             IFont font_title = workbook.CreateFont();
-            font_title.Boldweight = (short)FontBoldWeight.BOLD;
+            font_title.Boldweight = (short)FontBoldWeight.Bold;
 
             IFont font_checkOff = workbook.CreateFont();
             font_checkOff.FontName = "Wingdings 2";
             font_checkOff.FontHeightInPoints = 12;
-            font_checkOff.Boldweight = (short)FontBoldWeight.BOLD;
+            font_checkOff.Boldweight = (short)FontBoldWeight.Bold;
 
             IFont font_checkOn = workbook.CreateFont();
             font_checkOn.FontName = "Wingdings 2";
             font_checkOn.FontHeightInPoints = 12;
-            font_checkOn.Boldweight = (short)FontBoldWeight.BOLD;
-            font_checkOn.Color = HSSFColor.RED.index;
+            font_checkOn.Boldweight = (short)FontBoldWeight.Bold;
+            font_checkOn.Color = HSSFColor.Red.Index;
 
             ICellStyle cellStyle = workbook.CreateCellStyle();
             AddCellBordersXLS(cellStyle);
             cellStyle.SetFont(font_standard);
-            cellStyle.Alignment = HorizontalAlignment.CENTER;
+            cellStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;
             csDict.Add("csStandard", cellStyle);
 
             cellStyle = workbook.CreateCellStyle();
             AddCellBordersXLS(cellStyle);
             cellStyle.SetFont(font_standard);
-            cellStyle.FillForegroundColor = HSSFColor.GREY_25_PERCENT.index;
-            cellStyle.FillPattern = FillPatternType.SOLID_FOREGROUND;
-            cellStyle.Alignment = HorizontalAlignment.CENTER;
+            cellStyle.FillForegroundColor = HSSFColor.Grey25Percent.Index;
+            cellStyle.FillPattern = FillPattern.SolidForeground;
+            cellStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;
             csDict.Add("csStandard" + GetAlt(true), cellStyle);
 
             cellStyle = workbook.CreateCellStyle();
@@ -518,50 +518,50 @@ namespace AMDER.Classes
             cellStyle = workbook.CreateCellStyle();
             AddCellBordersXLS(cellStyle);
             cellStyle.SetFont(font_title);
-            cellStyle.FillForegroundColor = HSSFColor.GREY_25_PERCENT.index;
-            cellStyle.FillPattern = FillPatternType.SOLID_FOREGROUND;
+            cellStyle.FillForegroundColor = HSSFColor.Grey25Percent.Index;
+            cellStyle.FillPattern = FillPattern.SolidForeground;
             csDict.Add("csTitle" + GetAlt(true), cellStyle);
 
             cellStyle = workbook.CreateCellStyle();
             AddCellBordersXLS(cellStyle);
             cellStyle.SetFont(font_title);
-            cellStyle.Alignment = HorizontalAlignment.CENTER;
+            cellStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;
             csDict.Add("csHeader", cellStyle);
 
             cellStyle = workbook.CreateCellStyle();
             AddCellBordersXLS(cellStyle);
             cellStyle.SetFont(font_title);
-            cellStyle.FillForegroundColor = HSSFColor.GREY_25_PERCENT.index;
-            cellStyle.FillPattern = FillPatternType.SOLID_FOREGROUND;
-            cellStyle.Alignment = HorizontalAlignment.CENTER;
+            cellStyle.FillForegroundColor = HSSFColor.Grey25Percent.Index;
+            cellStyle.FillPattern = FillPattern.SolidForeground;
+            cellStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;
             csDict.Add("csHeader" + GetAlt(true), cellStyle);
 
             cellStyle = workbook.CreateCellStyle();
             AddCellBordersXLS(cellStyle);
             cellStyle.SetFont(font_checkOff);
-            cellStyle.Alignment = HorizontalAlignment.CENTER;
+            cellStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;
             csDict.Add("csCheckOff", cellStyle);
 
             cellStyle = workbook.CreateCellStyle();
             AddCellBordersXLS(cellStyle);
             cellStyle.SetFont(font_checkOff);
-            cellStyle.FillForegroundColor = HSSFColor.GREY_25_PERCENT.index;
-            cellStyle.FillPattern = FillPatternType.SOLID_FOREGROUND;
-            cellStyle.Alignment = HorizontalAlignment.CENTER;
+            cellStyle.FillForegroundColor = HSSFColor.Grey25Percent.Index;
+            cellStyle.FillPattern = FillPattern.SolidForeground;
+            cellStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;
             csDict.Add("csCheckOff" + GetAlt(true), cellStyle);
 
             cellStyle = workbook.CreateCellStyle();
             AddCellBordersXLS(cellStyle);
             cellStyle.SetFont(font_checkOn);
-            cellStyle.Alignment = HorizontalAlignment.CENTER;
+            cellStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;
             csDict.Add("csCheckOn", cellStyle);
 
             cellStyle = workbook.CreateCellStyle();
             AddCellBordersXLS(cellStyle);
             cellStyle.SetFont(font_checkOn);
-            cellStyle.FillForegroundColor = HSSFColor.GREY_25_PERCENT.index;
-            cellStyle.FillPattern = FillPatternType.SOLID_FOREGROUND;
-            cellStyle.Alignment = HorizontalAlignment.CENTER;
+            cellStyle.FillForegroundColor = HSSFColor.Grey25Percent.Index;
+            cellStyle.FillPattern = FillPattern.SolidForeground;
+            cellStyle.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Center;
             csDict.Add("csCheckOn" + GetAlt(true), cellStyle);
 
             return csDict;
@@ -569,15 +569,15 @@ namespace AMDER.Classes
 
         private static void AddCellBordersXLS(ICellStyle blackBorder)
         {
-            blackBorder.BorderBottom = CellBorderType.THIN;
-            blackBorder.BorderLeft = CellBorderType.THIN;
-            blackBorder.BorderRight = CellBorderType.THIN;
-            blackBorder.BorderTop = CellBorderType.THIN;
+            blackBorder.BorderBottom = NPOI.SS.UserModel.BorderStyle.Thin;
+            blackBorder.BorderLeft = NPOI.SS.UserModel.BorderStyle.Thin;
+            blackBorder.BorderRight = NPOI.SS.UserModel.BorderStyle.Thin;
+            blackBorder.BorderTop = NPOI.SS.UserModel.BorderStyle.Thin;
 
-            blackBorder.BottomBorderColor = HSSFColor.BLACK.index;
-            blackBorder.LeftBorderColor = HSSFColor.BLACK.index;
-            blackBorder.RightBorderColor = HSSFColor.BLACK.index;
-            blackBorder.TopBorderColor = HSSFColor.BLACK.index;
+            blackBorder.BottomBorderColor = HSSFColor.Black.Index;
+            blackBorder.LeftBorderColor = HSSFColor.Black.Index;
+            blackBorder.RightBorderColor = HSSFColor.Black.Index;
+            blackBorder.TopBorderColor = HSSFColor.Black.Index;
         }
 
         #endregion
