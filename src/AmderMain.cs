@@ -39,6 +39,10 @@ namespace AMDER
         /// the AMDER workbook shown, "" when there is none
         /// </summary>
         private string currentFile = "";
+        /// <summary>
+        /// AmderSettings.xml in the folder AMDER of the user's application data
+        /// </summary>
+        private string settingsFile = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "AMDER", "AmderSettings.xml");
 
         /// <summary>
         /// edited timecode and tristate cells are read through AmderTimecode.Parse and AmderTristate.Parse
@@ -52,6 +56,7 @@ namespace AMDER
         public AmderMain()
         {
             InitializeComponent();
+            settings = AmderSettings.Load(settingsFile);
             this.amderListBindingSource.DataSource = amderList;
             SetCurrentFile("");
         }
@@ -87,6 +92,7 @@ namespace AMDER
                 episodes = readEpisodes;
                 actors = readActors;
                 ShowList(list, filename);
+                AddRecentFile(filename);
             }
             return ok;
         }
@@ -134,6 +140,7 @@ namespace AMDER
             if (ok)
             {
                 SetCurrentFile(filename);
+                AddRecentFile(filename);
             }
             return ok;
         }
@@ -149,6 +156,84 @@ namespace AMDER
         {
             currentFile = filename;
             this.Text = APP_TITLE + (filename.Equals("") ? "" : " - " + Path.GetFileName(filename));
+        }
+
+        /// <summary>
+        /// puts the file first in 'Recent files', keeping at most RecentFileCount of them
+        /// </summary>
+        private void AddRecentFile(string filename)
+        {
+            settings.AddRecentFile(filename);
+            UpdateRecentFiles();
+        }
+
+        private void UpdateRecentFiles()
+        {
+            if (settings.RecentFiles.Count > settings.RecentFileCount)
+            {
+                settings.RecentFiles.RemoveRange(settings.RecentFileCount, settings.RecentFiles.Count - settings.RecentFileCount);
+            }
+            recentFilesToolStripMenuItem.DropDownItems.Clear();
+            foreach (string file in settings.RecentFiles)
+            {
+                recentFilesToolStripMenuItem.DropDownItems.Add(file, null, delegate { OpenFile(file); });
+            }
+        }
+
+        private void AmderMain_Load(object sender, EventArgs e)
+        {
+            settings.RestoreWindow(this);
+            UpdateRecentFiles();
+            if (settings.RestoreLastFile && File.Exists(settings.LastFilename))
+            {
+                OpenFile(settings.LastFilename);
+            }
+        }
+
+        private void AmderMain_FormClosing(object sender, FormClosingEventArgs e)
+        {
+            settings.StoreWindow(this);
+            AmderColumns columns = new AmderColumns(amderGridView.Name);
+            foreach (DataGridViewColumn column in amderGridView.Columns)
+            {
+                columns.Widths.Add(column.Width);
+            }
+            AmderWindow window = settings.WindowCoordinates.Find(item => item.Name.Equals(this.Name));
+            window.Columns.Clear();
+            window.Columns.Add(columns);
+            AmderSettings.Save(settings, settingsFile);
+        }
+
+        /// <summary>
+        /// a second start of the program broadcasts WM_SHOWME: bring this window back
+        /// </summary>
+        protected override void WndProc(ref Message m)
+        {
+            if (m.Msg == NativeMethods.WM_SHOWME)
+            {
+                if (this.WindowState == FormWindowState.Minimized)
+                {
+                    this.WindowState = FormWindowState.Normal;
+                }
+                this.Show();
+                this.BringToFront();
+                this.Activate();
+            }
+            base.WndProc(ref m);
+        }
+
+        private void settingsToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            AmderSettings.Save(settings, settingsFile); // what Cancel goes back to
+            if (new SettingsForm(settings, settingsFile).ShowDialog(this) == DialogResult.OK)
+            {
+                AmderSettings.Save(settings, settingsFile);
+            }
+            else
+            {
+                settings = AmderSettings.Load(settingsFile);
+            }
+            UpdateRecentFiles();
         }
 
         private void openToolStripMenuItem_Click(object sender, EventArgs e)
@@ -246,6 +331,8 @@ namespace AMDER
             this.importCsvToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.saveToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.saveAsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.recentFilesToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
+            this.settingsToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.exitToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();
             this.amderGridView = new System.Windows.Forms.DataGridView();
             this.amderListBindingSource = new System.Windows.Forms.BindingSource(this.components);
@@ -273,6 +360,8 @@ namespace AMDER
             this.importCsvToolStripMenuItem,
             this.saveToolStripMenuItem,
             this.saveAsToolStripMenuItem,
+            this.recentFilesToolStripMenuItem,
+            this.settingsToolStripMenuItem,
             this.exitToolStripMenuItem});
             this.fileToolStripMenuItem.Name = "fileToolStripMenuItem";
             this.fileToolStripMenuItem.Text = "&File";
@@ -300,6 +389,17 @@ namespace AMDER
             this.saveAsToolStripMenuItem.Name = "saveAsToolStripMenuItem";
             this.saveAsToolStripMenuItem.Text = "Save &As...";
             this.saveAsToolStripMenuItem.Click += new System.EventHandler(this.saveAsToolStripMenuItem_Click);
+            // 
+            // recentFilesToolStripMenuItem
+            // 
+            this.recentFilesToolStripMenuItem.Name = "recentFilesToolStripMenuItem";
+            this.recentFilesToolStripMenuItem.Text = "&Recent files";
+            // 
+            // settingsToolStripMenuItem
+            // 
+            this.settingsToolStripMenuItem.Name = "settingsToolStripMenuItem";
+            this.settingsToolStripMenuItem.Text = "S&ettings...";
+            this.settingsToolStripMenuItem.Click += new System.EventHandler(this.settingsToolStripMenuItem_Click);
             // 
             // exitToolStripMenuItem
             // 
@@ -337,6 +437,8 @@ namespace AMDER
             this.Controls.Add(this.menuStrip);
             this.MainMenuStrip = this.menuStrip;
             this.Name = "AmderMain";
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.AmderMain_FormClosing);
+            this.Load += new System.EventHandler(this.AmderMain_Load);
             this.menuStrip.ResumeLayout(false);
             this.menuStrip.PerformLayout();
             ((System.ComponentModel.ISupportInitialize)(this.amderGridView)).EndInit();
@@ -353,6 +455,8 @@ namespace AMDER
         private ToolStripMenuItem importCsvToolStripMenuItem;
         private ToolStripMenuItem saveToolStripMenuItem;
         private ToolStripMenuItem saveAsToolStripMenuItem;
+        private ToolStripMenuItem recentFilesToolStripMenuItem;
+        private ToolStripMenuItem settingsToolStripMenuItem;
         private ToolStripMenuItem exitToolStripMenuItem;
         private DataGridView amderGridView;
         private BindingSource amderListBindingSource;

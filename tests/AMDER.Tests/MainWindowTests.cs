@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using AMDER;
 using AMDER.Classes;
@@ -8,11 +9,14 @@ using Xunit;
 
 namespace AMDER.Tests
 {
-    public class MainWindowTests : IDisposable
+    /// <summary>
+    /// a temporary folder, also for the settings file, and the forms that the tests open
+    /// </summary>
+    public abstract class WindowTest : IDisposable
     {
         protected readonly string folder = Path.Combine(Path.GetTempPath(), "amder-" + Guid.NewGuid().ToString("N"));
 
-        public MainWindowTests()
+        protected WindowTest()
         {
             Directory.CreateDirectory(folder);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(folder, "config"));
@@ -48,17 +52,17 @@ namespace AMDER.Tests
         }
 
         /// <summary>
-        /// closes the message boxes that the code under test opens, while action runs
+        /// runs action while a timer hands each open form whose type name holds typeName to answer
         /// </summary>
-        public static void ClosingMessageBoxes(Action action)
+        public static void Answering(string typeName, Action<Form> answer, Action action)
         {
             using (Timer timer = new Timer { Interval = 200 })
             {
                 timer.Tick += delegate
                 {
-                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains("MessageBox")).ToList())
+                    foreach (Form dialog in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name.Contains(typeName)).ToList())
                     {
-                        box.Close();
+                        answer(dialog);
                     }
                 };
                 timer.Start();
@@ -66,6 +70,10 @@ namespace AMDER.Tests
             }
         }
 
+    }
+
+    public class MainWindowTests : WindowTest
+    {
         [Fact]
         public void ImportShowsTheMissingLinesOfAllChosenFiles()
         {
@@ -148,13 +156,41 @@ namespace AMDER.Tests
                 package.Save();
             }
 
-            ClosingMessageBoxes(() => Assert.False(form.OpenFile(other)));
+            Answering("MessageBox", box => box.Close(), () => Assert.False(form.OpenFile(other)));
 
             Assert.Equal(shown, Rows(form));
             string saved = Path.Combine(folder, "saved.xlsx");
             Assert.True(form.SaveFile(saved));
             Assert.True(form.OpenFile(saved));
             Assert.Equal(shown, Rows(form));
+        }
+    
+        /// <summary>
+        /// the window's state once the window manager has carried out a change (at most 5 seconds)
+        /// </summary>
+        private static FormWindowState AfterWindowManager(Form form)
+        {
+            FormWindowState state = form.WindowState;
+            for (int wait = 0; wait < 50 && form.WindowState == state; wait++)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(100);
+            }
+            return form.WindowState;
+        }
+
+        [Fact]
+        public void ShowMeMessageRestoresTheMinimisedWindow()
+        {
+            AmderMain form = NewMain();
+            form.WindowState = FormWindowState.Minimized;
+            Assert.Equal(FormWindowState.Minimized, AfterWindowManager(form));
+            int showMe = (int)typeof(AmderMain).Assembly.GetType("AMDER.Classes.NativeMethods").GetField("WM_SHOWME").GetValue(null);
+
+            typeof(AmderMain).GetMethod("WndProc", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(form, new object[] { Message.Create(form.Handle, showMe, IntPtr.Zero, IntPtr.Zero) });
+
+            Assert.Equal(FormWindowState.Normal, AfterWindowManager(form));
         }
     }
 }
