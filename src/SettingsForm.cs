@@ -115,7 +115,7 @@ namespace AMDER
             // cbImportSong
             // 
             this.cbImportSong.AutoSize = true;
-            this.cbImportSong.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.amderSettingsBindingSource, "CountSong", true));
+            this.cbImportSong.DataBindings.Add(new System.Windows.Forms.Binding("Checked", this.amderSettingsBindingSource, "CountSong", true, System.Windows.Forms.DataSourceUpdateMode.OnPropertyChanged));
             this.cbImportSong.Location = new System.Drawing.Point(9, 19);
             this.cbImportSong.Name = "cbImportSong";
             this.cbImportSong.Size = new System.Drawing.Size(191, 17);

@@ -92,7 +92,7 @@ namespace AMDER.Tests
             {
                 Answering("SettingsForm", dialog =>
                 {
-                    ((AmderSettings)((SettingsForm)dialog).amderSettingsBindingSource.DataSource).CountSong = true;
+                    ((CheckBox)dialog.Controls.Find("cbImportSong", true).Single()).Checked = true;
                     dialog.DialogResult = result;
                 }, () => MenuItem(form, "S&ettings...").PerformClick());
                 Assert.Equal(result == DialogResult.OK, AmderMain.settings.CountSong);
