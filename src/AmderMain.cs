@@ -57,8 +57,7 @@ namespace AMDER
         {
             InitializeComponent();
             settings = AmderSettings.Load(settingsFile);
-            this.amderListBindingSource.DataSource = amderList;
-            SetCurrentFile("");
+            ShowList(amderList, "");
         }
 
         /// <summary>

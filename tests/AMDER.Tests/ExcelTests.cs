@@ -17,7 +17,6 @@ namespace AMDER.Tests
         public ExcelTests()
         {
             Directory.CreateDirectory(folder);
-            AmderMain.settings = new AmderSettings();
         }
 
         public void Dispose()

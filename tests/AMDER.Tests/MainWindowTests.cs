@@ -69,7 +69,6 @@ namespace AMDER.Tests
                 action();
             }
         }
-
     }
 
     public class MainWindowTests : WindowTest
