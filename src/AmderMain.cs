@@ -408,6 +408,7 @@ namespace AMDER
             // 
             // amderGridView
             // 
+            this.amderGridView.AllowUserToAddRows = false;
             this.amderGridView.DataSource = this.amderListBindingSource;
             this.amderGridView.Dock = System.Windows.Forms.DockStyle.Fill;
             this.amderGridView.Location = new System.Drawing.Point(0, 24);

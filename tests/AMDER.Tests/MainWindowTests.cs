@@ -163,6 +163,19 @@ namespace AMDER.Tests
             Assert.True(form.OpenFile(saved));
             Assert.Equal(shown, Rows(form));
         }
+
+        [Fact]
+        public void FailedImportEmptiesTheGridWhileARowIsCurrent()
+        {
+            AmderMain form = NewMain();
+            form.ImportCsv(new[] { ExcelTests.WriteCsv(folder, "Show 05.csv", "missing dialogue pgno 1", "missing dialogue pgno 2") });
+            DataGridView grid = Grid(form);
+            grid.CurrentCell = grid.Rows[1].Cells[0];
+
+            Answering("MessageBox", box => box.Close(), () => form.ImportCsv(new[] { ExcelTests.WriteCsv(folder, "Show 06.csv", "Hello") }));
+
+            Assert.Equal(0, grid.Rows.Count);
+        }
     
         /// <summary>
         /// the window's state once the window manager has carried out a change (at most 5 seconds)
