@@ -47,7 +47,7 @@ namespace AMDER.Tests
 
         public static string[] Rows(Form form)
         {
-            return Grid(form).Rows.Cast<DataGridViewRow>().Where(row => !row.IsNewRow)
+            return Grid(form).Rows.Cast<DataGridViewRow>()
                 .Select(row => string.Join("|", row.Cells.Cast<DataGridViewCell>().Select(cell => cell.FormattedValue))).ToArray();
         }
 
