@@ -98,7 +98,7 @@ namespace AMDER
 
         /// <summary>
         /// imports .csv files into one list and shows it; with BatchProcessCsv also the other .csv files
-        /// of the same episode number in each file's folder
+        /// of the same episode number in each file's folder; when none can be read, the shown list stays as it was
         /// </summary>
         /// <param name="filenames">the chosen .csv files</param>
         public void ImportCsv(string[] filenames)
@@ -118,13 +118,21 @@ namespace AMDER
                     }
                 }
             }
+            Dictionary<int, string> readEpisodes = new Dictionary<int, string>();
+            List<string> readActors = new List<string>();
             AmderList list = null;
-            bool ok;
+            bool ok, anyRead = false;
             foreach (string file in files)
             {
-                list = ReadExcelFile.ReadExcelData(file, episodes, actors, out ok, settings, list != null, list);
+                list = ReadExcelFile.ReadExcelData(file, readEpisodes, readActors, out ok, settings, list != null, list);
+                anyRead |= ok;
             }
-            ShowList(list, "");
+            if (anyRead)
+            {
+                episodes = readEpisodes;
+                actors = readActors;
+                ShowList(list, "");
+            }
         }
 
         /// <summary>
@@ -147,6 +155,7 @@ namespace AMDER
         private void ShowList(AmderList list, string filename)
         {
             amderList = list;
+            amderListBindingSource.Position = 0; // Mono's grid would keep the old position, past the end of a shorter list
             amderListBindingSource.DataSource = amderList;
             SetCurrentFile(filename);
         }

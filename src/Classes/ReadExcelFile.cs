@@ -162,7 +162,7 @@ namespace AMDER.Classes
                                             NPOI.SS.UserModel.ICell cell = excelRow.GetCell(column);
                                             double? cellValueDouble = null;
                                             string cellValueString = null;
-                                            switch (cell.CellType) {
+                                            switch (cell?.CellType) {
                                                 case NPOI.SS.UserModel.CellType.Numeric:
                                                     cellValueDouble = cell.NumericCellValue;
                                                     break;
@@ -384,9 +384,9 @@ namespace AMDER.Classes
         /// <param name="xlsPackage">HSSFWorkbook from the NPOI library</param>
         /// <returns>true if this is valid AMDER XLS file</returns>
         private static bool ValidXLSHeaderInfo(NPOI.HSSF.UserModel.HSSFWorkbook xlsPackage) {
-            return  xlsPackage.SummaryInformation.Author.Equals(AmderMain.APP_AUTHOR) &&
-                    xlsPackage.DocumentSummaryInformation.Company.Equals(AmderMain.APP_AUTHOR) &&
-                    xlsPackage.SummaryInformation.Subject.Equals(AmderMain.APP_TITLE);
+            return  AmderMain.APP_AUTHOR.Equals(xlsPackage.SummaryInformation?.Author) &&
+                    AmderMain.APP_AUTHOR.Equals(xlsPackage.DocumentSummaryInformation?.Company) &&
+                    AmderMain.APP_TITLE.Equals(xlsPackage.SummaryInformation?.Subject);
         }
 
         /// <summary>

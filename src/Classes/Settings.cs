@@ -261,7 +261,7 @@ namespace AMDER.Classes
                 }
                 _RecentFiles.Insert(0, filename); // Sort it first
 
-                _IsDirty = (foundAt != 0); // Only if it moved
+                _IsDirty |= (foundAt != 0); // Only if it moved
 
                 retVal = true;
                 if (!_LastFilename.ToLower().Equals(filename.ToLower()))

@@ -318,7 +318,7 @@ namespace AMDER.Classes
 
                             amderCell = amderRow.CreateCell(colNum + amderRowNum);
                             status = new AmderTristate(amder.Fixed ? "Yes" : "No");
-                            amderCell.CellStyle = csDict[(status.ToString().ToLower().Equals("no") ? "csCheckOn" : "csCheckOff") + GetAlt(isAlt)];
+                            amderCell.CellStyle = csDict[(status.ToString().ToLower().Equals("no") ? "csCheckOff" : "csCheckOn") + GetAlt(isAlt)];
                             amderCell.SetCellValue(status.ToWingDings2());
                             colNum++;
                         }
@@ -489,12 +489,12 @@ namespace AMDER.Classes
             font_checkOff.FontName = "Wingdings 2";
             font_checkOff.FontHeightInPoints = 12;
             font_checkOff.Boldweight = (short)FontBoldWeight.Bold;
+            font_checkOff.Color = HSSFColor.Red.Index;
 
             IFont font_checkOn = workbook.CreateFont();
             font_checkOn.FontName = "Wingdings 2";
             font_checkOn.FontHeightInPoints = 12;
             font_checkOn.Boldweight = (short)FontBoldWeight.Bold;
-            font_checkOn.Color = HSSFColor.Red.Index;
 
             ICellStyle cellStyle = workbook.CreateCellStyle();
             AddCellBordersXLS(cellStyle);

@@ -4,6 +4,9 @@ using System.IO;
 using System.Linq;
 using AMDER;
 using AMDER.Classes;
+using NPOI.HSSF.UserModel;
+using NPOI.HSSF.Util;
+using NPOI.SS.UserModel;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -73,6 +76,58 @@ namespace AMDER.Tests
             Assert.Equal(new[] { list[0], list[2], list[1] }.Select(Row), read.Select(Row));
             Assert.Equal(titles, episodes);
             Assert.Equal(new[] { "Anna", "Bob" }, actors);
+        }
+
+        public static HSSFWorkbook OpenXls(string file)
+        {
+            using (FileStream stream = File.OpenRead(file))
+            {
+                return new HSSFWorkbook(stream);
+            }
+        }
+
+        [Fact]
+        public void XlsReadPassesRowsWithoutTheFirstColumnAndRefusesWorkbooksWithoutSummary()
+        {
+            AmderList list = new AmderList { Entry(5, 1, "Anna", "1 2 3", "y", false) };
+            string file = Path.Combine(folder, "noted.xls");
+            Assert.True(WriteExcelFile.WriteExcelData(list, file, new Dictionary<int, string> { { 5, "Show 05" } }));
+            HSSFWorkbook workbook = OpenXls(file);
+            ISheet sheet = workbook.GetSheetAt(0);
+            sheet.CreateRow(sheet.LastRowNum + 1).CreateCell(0).SetCellValue("note");
+            using (FileStream stream = File.Create(file))
+            {
+                workbook.Write(stream);
+            }
+            bool ok;
+
+            AmderList read = ReadExcelFile.ReadExcelData(file, new Dictionary<int, string>(), new List<string>(), out ok, new AmderSettings());
+            Assert.True(ok);
+            Assert.Equal(list.Select(Row), read.Select(Row));
+
+            workbook = new HSSFWorkbook();
+            workbook.CreateSheet("data").CreateRow(2).CreateCell(2).SetCellValue("EPISODE");
+            using (FileStream stream = File.Create(file))
+            {
+                workbook.Write(stream);
+            }
+            WindowTest.Answering("MessageBox", box => box.Close(),
+                () => ReadExcelFile.ReadExcelData(file, new Dictionary<int, string>(), new List<string>(), out ok, new AmderSettings()));
+            Assert.False(ok);
+        }
+
+        [Fact]
+        public void XlsMarksOnlyNegativeChecksRedAsXlsxDoes()
+        {
+            string file = Path.Combine(folder, "marks.xls");
+            Assert.True(WriteExcelFile.WriteExcelData(new AmderList { Entry(5, 1, "Anna", "1 2 3", "y", true), Entry(5, 2, "Bob", "1 2 3", "n", false) },
+                file, new Dictionary<int, string> { { 5, "Show 05" } }));
+            HSSFWorkbook workbook = OpenXls(file);
+
+            // rows 4 and 5: MQ VO, MQ SCRIPT, MQ MOTS and FIXED
+            var marks = new[] { 4, 5 }.SelectMany(row => new[] { 7, 8, 9, 13 }.Select(column => workbook.GetSheetAt(0).GetRow(row).GetCell(column)))
+                .Select(cell => cell.StringCellValue + (cell.CellStyle.GetFont(workbook).Color == HSSFColor.Red.Index ? " red" : ""));
+            Assert.Equal(new[] { "P", "O red", "", "P", "O red", "O red", "", "O red" }, marks);
         }
 
         [Fact]

@@ -165,16 +165,27 @@ namespace AMDER.Tests
         }
 
         [Fact]
-        public void FailedImportEmptiesTheGridWhileARowIsCurrent()
+        public void FailedImportKeepsTheShownListAndANewImportReplacesItWhileARowIsCurrent()
         {
             AmderMain form = NewMain();
-            form.ImportCsv(new[] { ExcelTests.WriteCsv(folder, "Show 05.csv", "missing dialogue pgno 1", "missing dialogue pgno 2") });
+            form.ImportCsv(new[] { ExcelTests.WriteCsv(folder, "Show 05.csv", "missing dialogue pgno 1", "missing dialogue pgno 2", "missing dialogue pgno 3") });
+            string[] shown = Rows(form);
             DataGridView grid = Grid(form);
-            grid.CurrentCell = grid.Rows[1].Cells[0];
+            grid.CurrentCell = grid.Rows[2].Cells[0];
+            string saved = Path.Combine(folder, "saved.xlsx");
 
-            Answering("MessageBox", box => box.Close(), () => form.ImportCsv(new[] { ExcelTests.WriteCsv(folder, "Show 06.csv", "Hello") }));
+            Answering("MessageBox", box => box.Close(), () =>
+            {
+                form.ImportCsv(new[] { ExcelTests.WriteCsv(folder, "Show 06.csv", "Hello") });
+                Assert.Equal(shown, Rows(form));
+                Assert.True(form.SaveFile(saved));
+                Assert.True(form.OpenFile(saved));
+            });
+            Assert.Equal(shown, Rows(form));
 
-            Assert.Equal(0, grid.Rows.Count);
+            grid.CurrentCell = grid.Rows[2].Cells[0];
+            form.ImportCsv(new[] { ExcelTests.WriteCsv(folder, "Show 07.csv", "missing dialogue pgno 4") });
+            Assert.Single(Rows(form));
         }
     
         /// <summary>

@@ -39,6 +39,19 @@ namespace AMDER.Tests
         }
 
         [Fact]
+        public void AddingTheFirstRecentFileAgainKeepsEarlierChangesUnsaved()
+        {
+            AmderSettings settings = new AmderSettings();
+            settings.AddRecentFile("/a.xls");
+            settings.Cleanup();
+            Assert.True(settings.AddRecentFile("/a.xls") && !settings.IsDirty);
+
+            settings.CountSong = true;
+            settings.AddRecentFile("/a.xls");
+            Assert.True(settings.IsDirty);
+        }
+
+        [Fact]
         public void RestartRestoresLastFileWindowAndColumns()
         {
             AmderMain form = NewMain();
