@@ -78,7 +78,7 @@ namespace AMDER.Tests
             Assert.Equal(new[] { "Anna", "Bob" }, actors);
         }
 
-        public static HSSFWorkbook OpenXls(string file)
+        private static HSSFWorkbook OpenXls(string file)
         {
             using (FileStream stream = File.OpenRead(file))
             {
