@@ -23,11 +23,11 @@ namespace AMDER.Classes {
 		public TimeSpan SetTimecode( String timestring ) {
 			string passed = timestring.Replace(" , ", " ").Replace(" . ", " ").Replace(",", " ");
             String[] nums = passed.Split(' ');
+			int days = 0;
 			int hours = 0;
-			int mins = 0;
-			int secs = 0;
-			int ms10 = 0;
-			int ms100 = 0;
+			int minutes = 0;
+			int seconds = 0;
+			int hundredths = 0;
 
 			// Account for the differing number of trailing spaces
 			int count = nums.Length;
@@ -35,28 +35,28 @@ namespace AMDER.Classes {
 				count--;
 			}
 			if( count > 4 ) {
-				Int32.TryParse(nums[0], out hours);
-				Int32.TryParse(nums[1], out mins);
-				Int32.TryParse(nums[2], out secs);
-				Int32.TryParse(nums[3], out ms10);
-				Int32.TryParse(nums[4], out ms100);
+				Int32.TryParse(nums[0], out days);
+				Int32.TryParse(nums[1], out hours);
+				Int32.TryParse(nums[2], out minutes);
+				Int32.TryParse(nums[3], out seconds);
+				Int32.TryParse(nums[4], out hundredths);
 			}
 			else if( count > 3 ) {
-				Int32.TryParse(nums[0], out mins);
-				Int32.TryParse(nums[1], out secs);
-				Int32.TryParse(nums[2], out ms10);
-				Int32.TryParse(nums[3], out ms100);
+				Int32.TryParse(nums[0], out hours);
+				Int32.TryParse(nums[1], out minutes);
+				Int32.TryParse(nums[2], out seconds);
+				Int32.TryParse(nums[3], out hundredths);
 			} else if( count > 2 ) {
-				Int32.TryParse(nums[0], out secs);
-				Int32.TryParse(nums[1], out ms10);
-				Int32.TryParse(nums[2], out ms100);
+				Int32.TryParse(nums[0], out minutes);
+				Int32.TryParse(nums[1], out seconds);
+				Int32.TryParse(nums[2], out hundredths);
 			} else if( count > 1 ) {
-				Int32.TryParse(nums[0], out ms10);
-				Int32.TryParse(nums[1], out ms100);
+				Int32.TryParse(nums[0], out seconds);
+				Int32.TryParse(nums[1], out hundredths);
 			} else if( count > 0 ) {
-				Int32.TryParse(nums[0], out ms100);
+				Int32.TryParse(nums[0], out hundredths);
 			}
-			timespan = new TimeSpan(hours, mins, secs, ms10, ms100*10);
+			timespan = new TimeSpan(days, hours, minutes, seconds, hundredths*10);
 			return timespan;
 		}
 
