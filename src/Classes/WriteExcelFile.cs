@@ -33,8 +33,8 @@ namespace AMDER.Classes
             const int STARTROW = 2;
             const int STARTCOLUMN = 2;
 
-            int amderRowNum = STARTCOLUMN;
-            int attributesNum = STARTROW;
+            int firstColumn = STARTCOLUMN;
+            int firstRow = STARTROW;
 
             FileInfo outputfile = new FileInfo(filename);
 
@@ -54,13 +54,13 @@ namespace AMDER.Classes
                         ExcelWorksheet worksheet = xlPackage.Workbook.Worksheets.Add(AmderMain.SHEET_TITLE);
                         worksheet.View.ShowGridLines = false;
 
-                        amderRowNum++;
-                        attributesNum++;
+                        firstColumn++;
+                        firstRow++;
 
                         int[] cellWidths = new int[DataHeaders.Count];
 
                         int rowNum = 0;
-                        rowNum += attributesNum;
+                        rowNum += firstRow;
                         foreach (int episode in titles.Keys)
                         {
                             string title = titles[episode] as string;
@@ -74,7 +74,7 @@ namespace AMDER.Classes
                                 {
                                     if (!headerInserted)
                                     {
-                                        colNum = amderRowNum;
+                                        colNum = firstColumn;
 
                                         string episodeTitle = EPISODE_TITLE;
                                         worksheet.Cells[rowNum, colNum].Value = episodeTitle;
@@ -90,8 +90,8 @@ namespace AMDER.Classes
 
                                         for (int i = 0; i < DataHeaders.Count; i++)
                                         {
-                                            worksheet.Cells[rowNum, i + amderRowNum].Value = DataHeaders[i];
-                                            worksheet.Cells[rowNum, i + amderRowNum].StyleName = "csHeader" + GetAlt(isAlt);
+                                            worksheet.Cells[rowNum, i + firstColumn].Value = DataHeaders[i];
+                                            worksheet.Cells[rowNum, i + firstColumn].StyleName = "csHeader" + GetAlt(isAlt);
                                             cellWidths[i] = Math.Max(DataHeaders[i].Length, cellWidths[i]);
                                         }
 
@@ -101,64 +101,64 @@ namespace AMDER.Classes
                                     isAlt = !isAlt;
                                     rowNum++;
 
-                                    worksheet.Cells[rowNum, colNum + amderRowNum].Value = amder.Episode;
-                                    worksheet.Cells[rowNum, colNum + amderRowNum].StyleName = "csStandard" + GetAlt(isAlt);
+                                    worksheet.Cells[rowNum, colNum + firstColumn].Value = amder.Episode;
+                                    worksheet.Cells[rowNum, colNum + firstColumn].StyleName = "csStandard" + GetAlt(isAlt);
                                     colNum++;
 
-                                    worksheet.Cells[rowNum, colNum + amderRowNum].Value = amder.Page;
-                                    worksheet.Cells[rowNum, colNum + amderRowNum].StyleName = "csStandard" + GetAlt(isAlt);
+                                    worksheet.Cells[rowNum, colNum + firstColumn].Value = amder.Page;
+                                    worksheet.Cells[rowNum, colNum + firstColumn].StyleName = "csStandard" + GetAlt(isAlt);
                                     colNum++;
 
-                                    worksheet.Cells[rowNum, colNum + amderRowNum].Value = amder.Name;
-                                    worksheet.Cells[rowNum, colNum + amderRowNum].StyleName = "csStandard" + GetAlt(isAlt);
+                                    worksheet.Cells[rowNum, colNum + firstColumn].Value = amder.Name;
+                                    worksheet.Cells[rowNum, colNum + firstColumn].StyleName = "csStandard" + GetAlt(isAlt);
                                     cellWidths[colNum] = Math.Max((amder.Name == null ? 0 : amder.Name.Length), cellWidths[colNum]);
                                     colNum++;
 
                                     string strTimecode = (amder.TimecodeIN == null ? "" : amder.TimecodeIN.ToString());
-                                    worksheet.Cells[rowNum, colNum + amderRowNum].Value = strTimecode;
-                                    worksheet.Cells[rowNum, colNum + amderRowNum].StyleName = "csStandard" + GetAlt(isAlt);
+                                    worksheet.Cells[rowNum, colNum + firstColumn].Value = strTimecode;
+                                    worksheet.Cells[rowNum, colNum + firstColumn].StyleName = "csStandard" + GetAlt(isAlt);
                                     cellWidths[colNum] = Math.Max(strTimecode.Length, cellWidths[colNum]);
                                     colNum++;
 
                                     strTimecode = (amder.TimecodeOUT == null ? "" : amder.TimecodeOUT.ToString());
-                                    worksheet.Cells[rowNum, colNum + amderRowNum].Value = strTimecode;
-                                    worksheet.Cells[rowNum, colNum + amderRowNum].StyleName = "csStandard" + GetAlt(isAlt);
+                                    worksheet.Cells[rowNum, colNum + firstColumn].Value = strTimecode;
+                                    worksheet.Cells[rowNum, colNum + firstColumn].StyleName = "csStandard" + GetAlt(isAlt);
                                     cellWidths[colNum] = Math.Max(strTimecode.Length, cellWidths[colNum]);
                                     colNum++;
 
                                     AmderTristate status = amder.MQ_VO;
-                                    worksheet.Cells[rowNum, colNum + amderRowNum].Value = status.ToWingDings2();
-                                    worksheet.Cells[rowNum, colNum + amderRowNum].StyleName = (status.ToString().ToLower().Equals("no") ? "csCheckOff" : "csCheckOn") + GetAlt(isAlt);
+                                    worksheet.Cells[rowNum, colNum + firstColumn].Value = status.ToWingDings2();
+                                    worksheet.Cells[rowNum, colNum + firstColumn].StyleName = (status.ToString().ToLower().Equals("no") ? "csCheckOff" : "csCheckOn") + GetAlt(isAlt);
                                     colNum++;
 
                                     status = amder.MQ_Script;
-                                    worksheet.Cells[rowNum, colNum + amderRowNum].Value = status.ToWingDings2();
-                                    worksheet.Cells[rowNum, colNum + amderRowNum].StyleName = (status.ToString().ToLower().Equals("no") ? "csCheckOff" : "csCheckOn") + GetAlt(isAlt);
+                                    worksheet.Cells[rowNum, colNum + firstColumn].Value = status.ToWingDings2();
+                                    worksheet.Cells[rowNum, colNum + firstColumn].StyleName = (status.ToString().ToLower().Equals("no") ? "csCheckOff" : "csCheckOn") + GetAlt(isAlt);
                                     colNum++;
 
                                     status = amder.MQ_Mots;
-                                    worksheet.Cells[rowNum, colNum + amderRowNum].Value = status.ToWingDings2();
-                                    worksheet.Cells[rowNum, colNum + amderRowNum].StyleName = (status.ToString().ToLower().Equals("no") ? "csCheckOff" : "csCheckOn") + GetAlt(isAlt);
+                                    worksheet.Cells[rowNum, colNum + firstColumn].Value = status.ToWingDings2();
+                                    worksheet.Cells[rowNum, colNum + firstColumn].StyleName = (status.ToString().ToLower().Equals("no") ? "csCheckOff" : "csCheckOn") + GetAlt(isAlt);
                                     colNum++;
 
-                                    worksheet.Cells[rowNum, colNum + amderRowNum].Value = amder.Language;
-                                    worksheet.Cells[rowNum, colNum + amderRowNum].StyleName = "csStandard" + GetAlt(isAlt);
+                                    worksheet.Cells[rowNum, colNum + firstColumn].Value = amder.Language;
+                                    worksheet.Cells[rowNum, colNum + firstColumn].StyleName = "csStandard" + GetAlt(isAlt);
                                     cellWidths[colNum] = Math.Max((amder.Language == null ? 0 : amder.Language.Length), cellWidths[colNum]);
                                     colNum++;
 
                                     status = amder.Song;
-                                    worksheet.Cells[rowNum, colNum + amderRowNum].Value = status.ToWingDings2();
-                                    worksheet.Cells[rowNum, colNum + amderRowNum].StyleName = (status.ToString().ToLower().Equals("no") ? "csCheckOff" : "csCheckOn") + GetAlt(isAlt);
+                                    worksheet.Cells[rowNum, colNum + firstColumn].Value = status.ToWingDings2();
+                                    worksheet.Cells[rowNum, colNum + firstColumn].StyleName = (status.ToString().ToLower().Equals("no") ? "csCheckOff" : "csCheckOn") + GetAlt(isAlt);
                                     colNum++;
 
                                     status = amder.Reaction;
-                                    worksheet.Cells[rowNum, colNum + amderRowNum].Value = status.ToWingDings2();
-                                    worksheet.Cells[rowNum, colNum + amderRowNum].StyleName = (status.ToString().ToLower().Equals("no") ? "csCheckOff" : "csCheckOn") + GetAlt(isAlt);
+                                    worksheet.Cells[rowNum, colNum + firstColumn].Value = status.ToWingDings2();
+                                    worksheet.Cells[rowNum, colNum + firstColumn].StyleName = (status.ToString().ToLower().Equals("no") ? "csCheckOff" : "csCheckOn") + GetAlt(isAlt);
                                     colNum++;
 
                                     status = new AmderTristate(amder.Fixed ? "Yes" : "No");
-                                    worksheet.Cells[rowNum, colNum + amderRowNum].Value = status.ToWingDings2();
-                                    worksheet.Cells[rowNum, colNum + amderRowNum].StyleName = (status.ToString().ToLower().Equals("no") ? "csCheckOff" : "csCheckOn") + GetAlt(isAlt);
+                                    worksheet.Cells[rowNum, colNum + firstColumn].Value = status.ToWingDings2();
+                                    worksheet.Cells[rowNum, colNum + firstColumn].StyleName = (status.ToString().ToLower().Equals("no") ? "csCheckOff" : "csCheckOn") + GetAlt(isAlt);
                                     colNum++;
                                 }
                             }
@@ -168,7 +168,7 @@ namespace AMDER.Classes
                         // size the columns to the longest value written
                         for (int colnum = 0; colnum < cellWidths.Length; colnum++)
                         {
-                            worksheet.Column(colnum + amderRowNum).Width = cellWidths[colnum] + 3;
+                            worksheet.Column(colnum + firstColumn).Width = cellWidths[colnum] + 3;
                         }
 
                         xlPackage.Save();
@@ -190,7 +190,7 @@ namespace AMDER.Classes
                 int[] cellWidths = new int[DataHeaders.Count];
 
                 int rowNum = 0;
-                rowNum += attributesNum;
+                rowNum += firstRow;
 
                 foreach (int episode in titles.Keys)
                 {
@@ -201,7 +201,7 @@ namespace AMDER.Classes
                     {
                         if (amder.Episode == episode)
                         {
-                            int colNum = amderRowNum;
+                            int colNum = firstColumn;
                             if (!headerInserted)
                             {
                                 string title = titles[episode] as string;
@@ -235,7 +235,7 @@ namespace AMDER.Classes
                                 IRow headerRow = sheet.CreateRow(rowNum);
                                 for (int i = 0; i < DataHeaders.Count; i++)
                                 {
-                                    ICell headerCell = headerRow.CreateCell(i + amderRowNum);
+                                    ICell headerCell = headerRow.CreateCell(i + firstColumn);
                                     headerCell.CellStyle = csDict["csHeader" + GetAlt(isAlt)];
                                     headerCell.SetCellValue(DataHeaders[i]);
                                     cellWidths[i] = Math.Max(DataHeaders[i].Length, cellWidths[i]);
@@ -250,73 +250,73 @@ namespace AMDER.Classes
 
                             IRow amderRow = sheet.CreateRow(rowNum);
 
-                            ICell amderCell = amderRow.CreateCell(colNum + amderRowNum);
+                            ICell amderCell = amderRow.CreateCell(colNum + firstColumn);
                             amderCell.CellStyle = csDict["csStandard" + GetAlt(isAlt)];
                             amderCell.SetCellValue(amder.Episode);
                             colNum++;
 
-                            amderCell = amderRow.CreateCell(colNum + amderRowNum);
+                            amderCell = amderRow.CreateCell(colNum + firstColumn);
                             amderCell.CellStyle = csDict["csStandard" + GetAlt(isAlt)];
                             amderCell.SetCellValue(amder.Page);
                             colNum++;
 
-                            amderCell = amderRow.CreateCell(colNum + amderRowNum);
+                            amderCell = amderRow.CreateCell(colNum + firstColumn);
                             amderCell.CellStyle = csDict["csStandard" + GetAlt(isAlt)];
                             amderCell.SetCellValue(amder.Name);
                             cellWidths[colNum] = Math.Max((amder.Name == null ? 0 : amder.Name.Length), cellWidths[colNum]);
                             colNum++;
 
                             string strTimecode = (amder.TimecodeIN == null ? "" : amder.TimecodeIN.ToString());
-                            amderCell = amderRow.CreateCell(colNum + amderRowNum);
+                            amderCell = amderRow.CreateCell(colNum + firstColumn);
                             amderCell.CellStyle = csDict["csStandard" + GetAlt(isAlt)];
                             amderCell.SetCellValue(strTimecode);
                             cellWidths[colNum] = Math.Max(strTimecode.Length, cellWidths[colNum]);
                             colNum++;
 
-                            amderCell = amderRow.CreateCell(colNum + amderRowNum);
+                            amderCell = amderRow.CreateCell(colNum + firstColumn);
                             amderCell.CellStyle = csDict["csStandard" + GetAlt(isAlt)];
                             strTimecode = (amder.TimecodeOUT == null ? "" : amder.TimecodeOUT.ToString());
                             amderCell.SetCellValue(strTimecode);
                             cellWidths[colNum] = Math.Max(strTimecode.Length, cellWidths[colNum]);
                             colNum++;
 
-                            amderCell = amderRow.CreateCell(colNum + amderRowNum);
+                            amderCell = amderRow.CreateCell(colNum + firstColumn);
                             AmderTristate status = amder.MQ_VO;
                             amderCell.CellStyle = csDict[(status.ToString().ToLower().Equals("no") ? "csCheckOff" : "csCheckOn") + GetAlt(isAlt)];
                             amderCell.SetCellValue(status.ToWingDings2());
                             colNum++;
 
-                            amderCell = amderRow.CreateCell(colNum + amderRowNum);
+                            amderCell = amderRow.CreateCell(colNum + firstColumn);
                             status = amder.MQ_Script;
                             amderCell.CellStyle = csDict[(status.ToString().ToLower().Equals("no") ? "csCheckOff" : "csCheckOn") + GetAlt(isAlt)];
                             amderCell.SetCellValue(status.ToWingDings2());
                             colNum++;
 
-                            amderCell = amderRow.CreateCell(colNum + amderRowNum);
+                            amderCell = amderRow.CreateCell(colNum + firstColumn);
                             status = amder.MQ_Mots;
                             amderCell.CellStyle = csDict[(status.ToString().ToLower().Equals("no") ? "csCheckOff" : "csCheckOn") + GetAlt(isAlt)];
                             amderCell.SetCellValue(status.ToWingDings2());
                             colNum++;
 
-                            amderCell = amderRow.CreateCell(colNum + amderRowNum);
+                            amderCell = amderRow.CreateCell(colNum + firstColumn);
                             amderCell.CellStyle = csDict["csStandard" + GetAlt(isAlt)];
                             amderCell.SetCellValue(amder.Language);
                             cellWidths[colNum] = Math.Max((amder.Language == null ? 0 : amder.Language.Length), cellWidths[colNum]);
                             colNum++;
 
-                            amderCell = amderRow.CreateCell(colNum + amderRowNum);
+                            amderCell = amderRow.CreateCell(colNum + firstColumn);
                             status = amder.Song;
                             amderCell.CellStyle = csDict[(status.ToString().ToLower().Equals("no") ? "csCheckOff" : "csCheckOn") + GetAlt(isAlt)];
                             amderCell.SetCellValue(status.ToWingDings2());
                             colNum++;
 
-                            amderCell = amderRow.CreateCell(colNum + amderRowNum);
+                            amderCell = amderRow.CreateCell(colNum + firstColumn);
                             status = amder.Reaction;
                             amderCell.CellStyle = csDict[(status.ToString().ToLower().Equals("no") ? "csCheckOff" : "csCheckOn") + GetAlt(isAlt)];
                             amderCell.SetCellValue(status.ToWingDings2());
                             colNum++;
 
-                            amderCell = amderRow.CreateCell(colNum + amderRowNum);
+                            amderCell = amderRow.CreateCell(colNum + firstColumn);
                             status = new AmderTristate(amder.Fixed ? "Yes" : "No");
                             amderCell.CellStyle = csDict[(status.ToString().ToLower().Equals("no") ? "csCheckOff" : "csCheckOn") + GetAlt(isAlt)];
                             amderCell.SetCellValue(status.ToWingDings2());
@@ -328,7 +328,7 @@ namespace AMDER.Classes
 
                 for (int colnum = 0; colnum < cellWidths.Length; colnum++)
                 {
-                    sheet.SetColumnWidth(colnum + amderRowNum, (cellWidths[colnum] + 3) * 256);
+                    sheet.SetColumnWidth(colnum + firstColumn, (cellWidths[colnum] + 3) * 256);
                 }
 
                 hasWrittenFile = RemoveCurrentFile(filename);
