@@ -59,11 +59,10 @@ namespace AMDER.Classes
 
                         int[] cellWidths = new int[DataHeaders.Count];
 
-                        int rowNum = 0;
-                        rowNum += firstRow;
+                        int rowNum = firstRow;
                         foreach (int episode in titles.Keys)
                         {
-                            string title = titles[episode] as string;
+                            string title = titles[episode];
                             int colNum = 0;
 
                             bool isAlt = false;
@@ -76,10 +75,9 @@ namespace AMDER.Classes
                                     {
                                         colNum = firstColumn;
 
-                                        string episodeTitle = EPISODE_TITLE;
-                                        worksheet.Cells[rowNum, colNum].Value = episodeTitle;
+                                        worksheet.Cells[rowNum, colNum].Value = EPISODE_TITLE;
                                         worksheet.Cells[rowNum, colNum].StyleName = "csTitle" + GetAlt(isAlt);
-                                        cellWidths[0] = Math.Max(episodeTitle.Length, cellWidths[0]);
+                                        cellWidths[0] = Math.Max(EPISODE_TITLE.Length, cellWidths[0]);
                                         colNum++;
 
                                         worksheet.Cells[rowNum, colNum].Value = title;
@@ -189,8 +187,7 @@ namespace AMDER.Classes
 
                 int[] cellWidths = new int[DataHeaders.Count];
 
-                int rowNum = 0;
-                rowNum += firstRow;
+                int rowNum = firstRow;
 
                 foreach (int episode in titles.Keys)
                 {
@@ -204,16 +201,15 @@ namespace AMDER.Classes
                             int colNum = firstColumn;
                             if (!headerInserted)
                             {
-                                string title = titles[episode] as string;
+                                string title = titles[episode];
 
                                 IRow titleRow = sheet.CreateRow(rowNum);
 
-                                string episodeTitle = EPISODE_TITLE;
                                 ICell titleCell = titleRow.CreateCell(colNum);
                                 titleCell.CellStyle = csDict["csTitle" + GetAlt(isAlt)];
-                                titleCell.SetCellValue(episodeTitle);
+                                titleCell.SetCellValue(EPISODE_TITLE);
 
-                                cellWidths[0] = Math.Max((episodeTitle).Length, cellWidths[0]);
+                                cellWidths[0] = Math.Max(EPISODE_TITLE.Length, cellWidths[0]);
 
                                 colNum++;
 
@@ -439,7 +435,7 @@ namespace AMDER.Classes
             bool canContinue = true;
 
             FileInfo existingFile;
-            while ((existingFile = new FileInfo(filename)).Exists && canContinue != false)
+            while ((existingFile = new FileInfo(filename)).Exists && canContinue)
             {
                 try
                 {
