@@ -358,37 +358,37 @@ namespace AMDER.Classes
             xlPackage.Workbook.Properties.Author = AmderMain.APP_AUTHOR;
         }
         
-        private static void BuildCellStylesXLSX(ExcelPackage workbook)
+        private static void BuildCellStylesXLSX(ExcelPackage xlPackage)
         {
-            ExcelNamedStyleXml cellStyle = workbook.Workbook.Styles.CreateNamedStyle("csStandard");
+            ExcelNamedStyleXml cellStyle = xlPackage.Workbook.Styles.CreateNamedStyle("csStandard");
             AddCellBordersXLSX(cellStyle);
             cellStyle.Style.HorizontalAlignment = ExcelHorizontalAlignment.Center;
 
-            ExcelNamedStyleXml altStyle = workbook.Workbook.Styles.CreateNamedStyle("csStandard" + GetAlt(true), cellStyle.Style);
+            ExcelNamedStyleXml altStyle = xlPackage.Workbook.Styles.CreateNamedStyle("csStandard" + GetAlt(true), cellStyle.Style);
             altStyle.Style.Fill.PatternType = ExcelFillStyle.Solid;
             altStyle.Style.Fill.BackgroundColor.SetColor(System.Drawing.Color.LightGray);
 
 
-            cellStyle = workbook.Workbook.Styles.CreateNamedStyle("csTitle");
+            cellStyle = xlPackage.Workbook.Styles.CreateNamedStyle("csTitle");
             AddCellBordersXLSX(cellStyle);
             cellStyle.Style.Font.Bold = true;
 
-            altStyle = workbook.Workbook.Styles.CreateNamedStyle("csTitle" + GetAlt(true), cellStyle.Style);
+            altStyle = xlPackage.Workbook.Styles.CreateNamedStyle("csTitle" + GetAlt(true), cellStyle.Style);
             altStyle.Style.Fill.PatternType = ExcelFillStyle.Solid;
             altStyle.Style.Fill.BackgroundColor.SetColor(System.Drawing.Color.LightGray);
 
 
-            cellStyle = workbook.Workbook.Styles.CreateNamedStyle("csHeader");
+            cellStyle = xlPackage.Workbook.Styles.CreateNamedStyle("csHeader");
             AddCellBordersXLSX(cellStyle);
             cellStyle.Style.Font.Bold = true;
             cellStyle.Style.HorizontalAlignment = ExcelHorizontalAlignment.Center;
 
-            altStyle = workbook.Workbook.Styles.CreateNamedStyle("csHeader" + GetAlt(true), cellStyle.Style);
+            altStyle = xlPackage.Workbook.Styles.CreateNamedStyle("csHeader" + GetAlt(true), cellStyle.Style);
             altStyle.Style.Fill.PatternType = ExcelFillStyle.Solid;
             altStyle.Style.Fill.BackgroundColor.SetColor(System.Drawing.Color.LightGray);
 
 
-            cellStyle = workbook.Workbook.Styles.CreateNamedStyle("csCheckOff");
+            cellStyle = xlPackage.Workbook.Styles.CreateNamedStyle("csCheckOff");
             AddCellBordersXLSX(cellStyle);
             cellStyle.Style.Font.Bold = true;
             cellStyle.Style.Font.Name = "Wingdings 2";
@@ -396,19 +396,19 @@ namespace AMDER.Classes
             cellStyle.Style.Font.Color.SetColor(System.Drawing.Color.Red);
             cellStyle.Style.HorizontalAlignment = ExcelHorizontalAlignment.Center;
 
-            altStyle = workbook.Workbook.Styles.CreateNamedStyle("csCheckOff" + GetAlt(true), cellStyle.Style);
+            altStyle = xlPackage.Workbook.Styles.CreateNamedStyle("csCheckOff" + GetAlt(true), cellStyle.Style);
             altStyle.Style.Fill.PatternType = ExcelFillStyle.Solid;
             altStyle.Style.Fill.BackgroundColor.SetColor(System.Drawing.Color.LightGray);
 
 
-            cellStyle = workbook.Workbook.Styles.CreateNamedStyle("csCheckOn");
+            cellStyle = xlPackage.Workbook.Styles.CreateNamedStyle("csCheckOn");
             AddCellBordersXLSX(cellStyle);
             cellStyle.Style.Font.Bold = true;
             cellStyle.Style.Font.Name = "Wingdings 2";
             cellStyle.Style.Font.Size = 12;
             cellStyle.Style.HorizontalAlignment = ExcelHorizontalAlignment.Center;
 
-            altStyle = workbook.Workbook.Styles.CreateNamedStyle("csCheckOn" + GetAlt(true), cellStyle.Style);
+            altStyle = xlPackage.Workbook.Styles.CreateNamedStyle("csCheckOn" + GetAlt(true), cellStyle.Style);
             altStyle.Style.Fill.PatternType = ExcelFillStyle.Solid;
             altStyle.Style.Fill.BackgroundColor.SetColor(System.Drawing.Color.LightGray);
         }
